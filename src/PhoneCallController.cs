@@ -49,6 +49,7 @@ public class PhoneCallController : MonoBehaviour
         instance = this;
         anim = GetComponent<Animation>();
         callCounter = 0;
+        CallMakeFirst();
     }
 
     // Update is called once per frame
@@ -195,8 +196,6 @@ public class PhoneCallController : MonoBehaviour
     /// </summary>
     IEnumerator ShowNextMessage(string cText)
     {
-        // Throws on an empty string, because index 0 is read before the length check.
-        m = cText[mLength] + "";
         while (mLength < cText.Length)
         {
             yield return new WaitForSeconds(0.01f);
