@@ -180,6 +180,7 @@ public class GameTests
         NewGame("GamePlay");
         Named("phone call").GetComponent<PhoneCallController>().level1[0] = "";
         Play("wait 10.5", "click yes", "wait 0.1");
+        Assert.False(Named("yes").activeSelf);
         Assert.True(TakesInput(Named("taxi0")));
         Assert.True(Named("no").GetComponent<Button>().interactable);
     }
