@@ -37,7 +37,7 @@ public class PhoneCallController : MonoBehaviour
     public string[] level4;
     public string[] level5;
     public string[] level6;
-    public string[] calsavio;
+    public string[] level7;
     public string[] level8;
     public string[] level9;
     public string[] level10;
@@ -172,7 +172,7 @@ public class PhoneCallController : MonoBehaviour
         }
         if (Constants.level == 6)
         {
-            StartCoroutine(ShowNextMessage(calsavio[callCounter]));
+            StartCoroutine(ShowNextMessage(level7[callCounter]));
         }
         if (Constants.level == 7)
         {
