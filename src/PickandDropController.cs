@@ -22,7 +22,6 @@ public class PickandDropController : MonoBehaviour
     void Start()
     {
         lastVisitPoint = null;
-        lastVisitPoint = null;
         paths = GetComponentsInChildren<SWS.PathManager>();
 
 
@@ -187,9 +186,9 @@ public class PickandDropController : MonoBehaviour
             // back.
             InvokeRepeating("CheckControls", 1, 3);
 
-            other.gameObject.SendMessage("PickPassengers", paths, SendMessageOptions.DontRequireReceiver);
+            other.SendMessage("PickPassengers", paths, SendMessageOptions.DontRequireReceiver);
             // Expects the point's parent to have a child named "p", and hides it once served.
-            other.transform.parent.transform.Find("p").gameObject.SetActive(false);
+            other.transform.parent.Find("p").gameObject.SetActive(false);
 
         }
         else
@@ -236,7 +235,7 @@ public class PickandDropController : MonoBehaviour
                 GameUIController.instance.GameCompleted();
             }
 
-            other.transform.parent.transform.Find("p").gameObject.SetActive(false);
+            other.transform.parent.Find("p").gameObject.SetActive(false);
 
             for (int i = 0; i < passengerController.Length; i++)
             {
