@@ -75,7 +75,7 @@ public class PhoneCallController : MonoBehaviour
         yield return new WaitForSeconds(t);
         anim["PhoneCallAnim"].speed = 1;
         anim.Play();
-        callText.text = "" + cText;
+        callText.text = cText;
         yield return new WaitForSeconds(0.2f);
         callAudioSource.clip = ringTone;
         callAudioSource.Play();

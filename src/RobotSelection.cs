@@ -90,7 +90,7 @@ public class RobotSelection : MonoBehaviour
         }
         Constants.selectedTaxi = counter;
         // Key text must match the keys in Constants for taxis 0 to 2.
-        string currentBot = "selectedTaxi" + counter + "";
+        string currentBot = "selectedTaxi" + counter;
 
         if (PlayerPrefs.GetInt(currentBot) == 1)
         {
@@ -126,7 +126,7 @@ public class RobotSelection : MonoBehaviour
         Debug.Log(counter);
         Constants.selectedTaxi = counter;
         Taxis[counter].SetActive(true);
-        string cBot = "selectedTaxi" + counter + "";
+        string cBot = "selectedTaxi" + counter;
 
         if (PlayerPrefs.GetInt(cBot) == 1)
         {
@@ -152,7 +152,7 @@ public class RobotSelection : MonoBehaviour
         // below zero.
         if (TaxiPrices[Constants.selectedTaxi] <= PlayerPrefs.GetInt(Constants.totalCoins))
         {
-            string cBot = "selectedTaxi" + counter + "";
+            string cBot = "selectedTaxi" + counter;
             Debug.Log(Constants.selectedTaxi + "    :    " + cBot);
             PlayerPrefs.SetInt(cBot, 1);
             PlayerPrefs.SetInt(Constants.totalCoins, PlayerPrefs.GetInt(Constants.totalCoins) - TaxiPrices[Constants.selectedTaxi]);
