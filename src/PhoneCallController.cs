@@ -25,8 +25,8 @@ public class PhoneCallController : MonoBehaviour
 
     bool yes;
 
-    string m;
-    int mLength;
+    string letter;
+    int shownLength;
 
 
     int callCounter;
@@ -138,8 +138,8 @@ public class PhoneCallController : MonoBehaviour
         // be closed halfway through.
         noButton.GetComponent<Button>().interactable = false;
         callText.text = "";
-        m = "";
-        mLength = 0;
+        letter = "";
+        shownLength = 0;
         yes = true;
         yesButton.SetActive(false);
         noButton.GetComponent<Animation>()["NoButtonAnim"].speed = 1;
@@ -196,13 +196,13 @@ public class PhoneCallController : MonoBehaviour
     /// </summary>
     IEnumerator ShowNextMessage(string cText)
     {
-        while (mLength < cText.Length)
+        while (shownLength < cText.Length)
         {
             yield return new WaitForSeconds(0.01f);
 
-            m = cText[mLength] + "";
-            callText.text = callText.text + m;
-            mLength++;
+            letter = cText[shownLength] + "";
+            callText.text = callText.text + letter;
+            shownLength++;
 
         }
         // Gives control back only once the whole message is shown.

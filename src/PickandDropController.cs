@@ -252,11 +252,11 @@ public class PickandDropController : MonoBehaviour
     /// <summary>
     /// true freezes the car and hides the driving panel; false restores both.
     /// </summary>
-    public void ControlOnOff(bool t = false)
+    public void ControlOnOff(bool freeze = false)
     {
-        GameUIController.instance.panel.SetActive(!t);
-        GetComponent<RCC_CarControllerV3>().SetCanControl(!t);
-        GetComponent<Rigidbody>().isKinematic = t;
+        GameUIController.instance.panel.SetActive(!freeze);
+        GetComponent<RCC_CarControllerV3>().SetCanControl(!freeze);
+        GetComponent<Rigidbody>().isKinematic = freeze;
     }
     /// <summary>
     /// Finishes once the boarded count equals the PassengerController children, then gives control
